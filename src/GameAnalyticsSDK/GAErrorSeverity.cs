@@ -1,0 +1,15 @@
+namespace GameAnalyticsSDK
+{
+    /// <summary>
+    /// Severity rises with the value, from Debug 1 to Critical 5.
+    /// </summary>
+    public enum GAErrorSeverity
+    {
+		Undefined, //0
+		Debug, //1
+		Info, //2
+		Warning, //3
+		Error, //4
+		Critical //5
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class SkyBoxRotater : MonoBehaviour
+{
+    [Range(0f, 360f)]
+    public float skyboxMultiplier;
+    private const string rot = "_Rotation";
+    private float tmpf;
+    
+    void Update()
+    {
+        // Sets the skybox only when the value changes; it also runs in the editor.
+        if (skyboxMultiplier != tmpf)
+        {
+            RenderSettings.skybox.SetFloat(rot, skyboxMultiplier);
+            tmpf = skyboxMultiplier;
+        }
+    }
+}
