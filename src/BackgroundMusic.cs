@@ -65,8 +65,7 @@ public class BackgroundMusic : MonoBehaviour
     }
 
     /// <summary>
-    /// Only 0 and 1 change the clip; any other value just stops playback. The new clip does not
-    /// start here.
+    /// Only 0 and 1 change the clip and start it; any other value just stops playback.
     /// </summary>
     public void ChangeSong(int song)
     {
@@ -77,11 +76,13 @@ public class BackgroundMusic : MonoBehaviour
             case 0:
                 Globals.music = 0;
                 audioSource.clip = music1;
+                audioSource.Play();
                 break;
 
             case 1:
                 Globals.music = 1;
                 audioSource.clip = music2;
+                audioSource.Play();
                 break;
 
             default:

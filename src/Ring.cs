@@ -296,9 +296,9 @@ public class Ring : MonoBehaviour {
 
 
 		direction = new Vector3(startingTransform,Random.Range(minHeight,maxHeight),-55);
-		// When the score passes minHeightAfterTreshold, that value replaces minHeight as the lower
-		// bound for the height.
-		direction = new Vector3(startingTransform,Random.Range((Globals.score > minHeightAfterTreshold? minHeightAfterTreshold : minHeight),maxHeight),-55);
+		// When the score passes lowerMinTreshold, minHeightAfterTreshold replaces minHeight as the
+		// lower bound for the height.
+		direction = new Vector3(startingTransform,Random.Range((Globals.score > lowerMinTreshold? minHeightAfterTreshold : minHeight),maxHeight),-55);
 		ringY = direction.y;
 	}
 	/// <summary>

@@ -1013,6 +1013,7 @@ public class RingController : MonoBehaviour
         if (Globals.isPause) return;
 
         int scoreToAdd = perfectComboBase;
+        int pointsToAdd = 0;
         if (customScore)
             scoreToAdd = nonringPass;
 
@@ -1020,8 +1021,8 @@ public class RingController : MonoBehaviour
         {
             if (boolseye)
             {
-                // In bar mode a hit removes bar by the fixed amount plus the combo bonus. The
-                // score added is ringPassCache+sumFCache, not this amount.
+                // In bar mode a hit removes bar by the fixed amount plus the combo bonus; it adds
+                // no score.
                 scoreToAdd = (int)(standardHitBarReduction + comboReduction * Globals.combo);
             }
             else
@@ -1083,7 +1084,8 @@ public class RingController : MonoBehaviour
         {
             // Hits within 0.3 s are batched into ringPassCache so that one pop-up shows their
             // total. A double booster doubles the ring value plus combo.
-            ringPassCache += customScore? nonringPass : doubleSpeedActive ? (ringPassScore + Globals.combo)*2 : (ringPassScore + Globals.combo);
+            pointsToAdd = customScore? nonringPass : doubleSpeedActive ? (ringPassScore + Globals.combo)*2 : (ringPassScore + Globals.combo);
+            ringPassCache += pointsToAdd;
         
             
             timeBarVal += scoreToAdd;
@@ -1093,6 +1095,7 @@ public class RingController : MonoBehaviour
             {
                 timeBarVal = 0;
                 sumFCache += 30;
+                pointsToAdd += 30;
             }
             if (boolseye)
                 boolseyeCache = true;
@@ -1104,9 +1107,7 @@ public class RingController : MonoBehaviour
             }
         }
         int oldscore = Globals.score;
-        // The cached amounts are added again on every Score call until CacheText clears them, so
-        // hits close together count earlier pending points more than once.
-        Globals.score += ringPassCache + sumFCache;
+        Globals.score += pointsToAdd;
             StartCoroutine(ScoreScale(oldscore));
 
     }

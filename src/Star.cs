@@ -143,9 +143,7 @@ public class Star : MonoBehaviour
         {
             timer += Time.deltaTime;
             transform.localScale = Vector3.Lerp(transform.localScale, Vector3.zero, timer / (scaleDownTime * 2));
-            // Dividing before multiplying makes the position reach the cup at half the scale-down
-            // time, then clamp there for the rest.
-            transform.position = Vector3.Lerp(fromPos, tmp, timer / scaleDownTime * 2);
+            transform.position = Vector3.Lerp(fromPos, tmp, timer / (scaleDownTime * 2));
 
             yield return null;
         }

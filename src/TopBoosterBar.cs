@@ -131,6 +131,11 @@ public class TopBoosterBar : MonoBehaviour
 
     public void SetShugarText(int stg)
     {
+        if (stg != activeText)
+        {
+            activeText = stg;
+            levelText.text = sugarStage[stg];
+        }
     }
 
     public void ShowBar()
