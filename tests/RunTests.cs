@@ -94,7 +94,7 @@ public class RunTests : Run
     }
 
     [Fact]
-    public void ACandyInARingCountsOnceBesideTheRing()
+    public void ACandyCaughtJustBeforeItsRingCountsOnceBesideTheRing()
     {
         StartRun(0, 1, 0, 0, 0, 0, 0);
         Ring ring = Rings[1];
