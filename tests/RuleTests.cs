@@ -111,6 +111,25 @@ public class RuleTests : Run
     }
 
     [Fact]
+    public void InBarModeTheBarFillsWithMissedRingsAndAFullBarFailsTheRun()
+    {
+        PlayerPrefsX.SetBool("tutorial", false);
+        Start();
+        GameScenes.Set(Globals.ringCtrl, "useTimeBar", false);
+        Click("Play");
+        Ghost();
+        for (int i = 0; i < 60 * 20 && !Globals.failSlow; i++)
+        {
+            Engine.Step(0.05f);
+        }
+        Assert.True(Globals.failSlow, "a full bar slows the run");
+        Assert.Equal(1, Globals.ringCtrl.calBarPerc);
+        Wait(1.1f);
+        Assert.True(Shown("Menu"));
+        Assert.Contains("design Fail:Reason:TimeIsUp", GameAnalyticsSDK.GameAnalytics.Events);
+    }
+
+    [Fact]
     public void TheBonusBarsBandsSetItsColourAndStage()
     {
         Start();

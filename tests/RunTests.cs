@@ -170,6 +170,7 @@ public class RunTests : Run
             JumpTo(obstacle, 6);
         }
         WaitUntil(() => Globals.failSlow, 40);
+        Assert.Contains(Find<AudioSource>("Sound").OneShots, c => c.name == "stopCrash");
         int score = Globals.score;
         float crash = Time.time;
 

@@ -23,13 +23,18 @@ public class SceneryTests : Run
     }
 
     [Fact]
-    public void TheHelpersPulseRotateSwitchOffCopyAndFade()
+    public void TheHelpersPulseRotateSwitchOffCopyFadeAndMoveTheClouds()
     {
         Screen.SetResolution(1125, 2436, true);
         Graphics.activeTier = UnityEngine.Rendering.GraphicsTier.Tier1;
         StartRun(1, 0, 0, 0, 0, 0, 0);
         Assert.Equal(new Vector2(500, 330), ((RectTransform)Find<Transform>("ScoreArea")).sizeDelta);
         Assert.False(Shown("Light"));
+
+        Transform cloud = Find<Transform>("Cloud0"), far = Find<Transform>("Cloud3");
+        Wait(3.1f);
+        Assert.InRange(cloud.position.z, 390, 400);
+        Assert.Equal(8 * Mathf.InverseLerp(100, 400, far.position.z), far.position.x, 1);
 
         Find<SkyBoxRotater>("Sky").skyboxMultiplier = 90;
         Engine.Step(Frame);
