@@ -67,7 +67,6 @@ public abstract class Play : System.IDisposable
     protected static T Find<T>(string name) where T : Component => GameScenes.Find<T>(name);
     protected static string Text(string name) => Find<TMPro.TextMeshProUGUI>(name).text;
     protected static bool Shown(string name) => Engine.Objects.Any(g => g.name == name && g.activeInHierarchy);
-    protected static bool Logged(string line) => Engine.Lines.Contains(line);
 }
 
 /// <summary>A run as a player plays it: the rings ahead, lane changes and jumps.</summary>
