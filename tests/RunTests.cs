@@ -198,6 +198,7 @@ public class RunTests : Run
         StartRun(CandyBelow);
         Click("Pause");
         Assert.True(Shown("PauseScreen"));
+        Assert.False(Shown("Settings"), "reset best score needs the best score shown, which the pause screen hides");
         float z = Next.transform.position.z;
         Wait(1);
         Assert.Equal((0f, z), (Time.timeScale, Next.transform.position.z));
