@@ -59,6 +59,7 @@ public class BackgroundMusic : MonoBehaviour
         }
 
         isPlaying = true;
+        StopAllCoroutines();
         audioSource.volume = 0;
         audioSource.Play();
         StartCoroutine(FadeIn());
@@ -98,6 +99,7 @@ public class BackgroundMusic : MonoBehaviour
         }
 
         isPlaying = false;
+        StopAllCoroutines();
         StartCoroutine(FadeOut());
     }
 

@@ -148,10 +148,9 @@ public class Ring : MonoBehaviour {
 	}
 	int[] ShuffleArray(int[] array){
 		System.Random rnd = new System.Random ();
-		// Swaps each slot from the end with any index in the whole array, not just those at or
-		// below it.
+		// Swaps each slot from the end with an index at or below it, so each order is as likely.
 		for (var i = array.Length; i > 0; i--) {
-			int j = rnd.Next (array.Length);
+			int j = rnd.Next (i);
 			var temp = array [j];
 			array [j] = array [i-1];
 			array [i-1] = temp;
@@ -389,8 +388,8 @@ public class Ring : MonoBehaviour {
 		}
 
 
-		// ringCode is written only after the tutorial checks, so those checks read the code left
-		// from the previous enable, not this ajdi.
+		// RingController sets ringCode to the spawn order just before the enable, so the tutorial
+		// checks above read this ring's order; it is then replaced by the pool id.
 		ringCode = ajdi;
 
 		thisIsType = tmpring;

@@ -1162,8 +1162,8 @@ public class RingController : MonoBehaviour
         }
 
         // Unlike Score, this adds the ring value directly as well as caching it for the pop-up.
-        Globals.score += doubleSpeedActive ? ringPassScore*2 : ringPassScore;
         int oldscore = Globals.score;
+        Globals.score += doubleSpeedActive ? ringPassScore*2 : ringPassScore;
         
         StartCoroutine(ScoreScale(oldscore));
 

@@ -140,18 +140,18 @@ public class TopBoosterBar : MonoBehaviour
 
     public void ShowBar()
     {
-        StartCoroutine(ShowBoosterBar());
+        StartCoroutine("ShowBoosterBar");
     }
 
     public void HideBar()
     {
-        StartCoroutine(HideBoosterBar());
+        StartCoroutine("HideBoosterBar");
     }
 
     IEnumerator HideBoosterBar()
     {
         float timer = 0;
-        StopCoroutine(ShowBoosterBar());
+        StopCoroutine("ShowBoosterBar");
         
         while (timer < 1)
         {
@@ -166,7 +166,7 @@ public class TopBoosterBar : MonoBehaviour
 
     IEnumerator ShowBoosterBar()
     {
-        StopCoroutine(HideBoosterBar());
+        StopCoroutine("HideBoosterBar");
         float timer = 0;
         
         while (timer < 1)

@@ -61,7 +61,7 @@ public class Wall : MonoBehaviour
             }
             else
             {
-                Globals.ball.anim.SetTrigger("kidColl");
+                Globals.ball.anim.SetTrigger("kidCollTrig");
                 Globals.ball.anim.SetBool("kidColl", true);
               
 

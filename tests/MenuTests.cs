@@ -25,6 +25,15 @@ public class MenuTests : Run
         Wait(0.1f);
         Assert.Single(Object.FindObjectsOfType<BackgroundMusic>());
         Assert.True(music && music.isPlaying);
+
+        BackgroundMusic player = music.GetComponent<BackgroundMusic>();
+        player.Stop();
+        player.Play();
+        Wait(1);
+        Assert.True(music.isPlaying, "a Play during the fade-out keeps the music on");
+        player.Stop();
+        Wait(5);
+        Assert.False(music.isPlaying, "a Stop during the fade-in ends the music");
     }
 
     [Fact]

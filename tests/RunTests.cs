@@ -115,6 +115,7 @@ public class RunTests : Run
         WaitUntil(() => Globals.starScore == 1, 15);
 
         Assert.Equal(("1", 1, 20), (Text("CandyCount"), PlayerPrefs.GetInt("star"), Globals.score));
+        Assert.True(int.Parse(Text("Score")) < 20, "the score counts up");
         Assert.Contains(Rider.anim.Triggers, t => t == "candy1" || t == "candy3");
         Vector3 from = star.position, cup = Globals.candyUIPos.position;
         cup.z = 10;
