@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Ring : MonoBehaviour {
 	Vector3 direction;
-	int ajdi;
+	int poolId;
 	[SerializeField]
 	public float speed=1;
 
@@ -16,12 +16,12 @@ public class Ring : MonoBehaviour {
 	/// These statics are shared by every ring, so all rings draw from a single type queue built by
 	/// whichever ring wakes first.
 	/// </summary>
-	static bool kjuSet = false;
+	static bool queueSet = false;
 
-	static int nextKju = 0;
-	int kjuMaxVal = 4;
-	static int kjuLenght;
-	static int[] kju = null;
+	static int nextInQueue = 0;
+	int queueMaxVal = 4;
+	static int queueLength;
+	static int[] typeQueue = null;
 
 	[SerializeField]
 	float minHeight = 5;
@@ -88,33 +88,33 @@ public class Ring : MonoBehaviour {
 	public int ringCode = 0;
 
 	void Awake() {
-		if (!kjuSet) {
+		if (!queueSet) {
 			ringCtrl = GetComponentInParent<RingController> ();
 			// The queue holds each type's count from RingController: 0 candy below, 1 in ring, 2
 			// away, 3 wall away, 4 ramp, 5 cut-out, 6 stop under. With counts 2,1,0,0,0,0,1 the
 			// array before shuffling is 0,0,1,6.
-			kjuLenght = ringCtrl.CandyBelowRing + ringCtrl.CandyInRing + ringCtrl.CandyAwayFromRing + ringCtrl.ObstacleAwayFromRing + ringCtrl.RampObstacle + ringCtrl.CutoutObstacle + ringCtrl.StopUnderRing;
-			kju = new int[kjuLenght];
-			for (int i = 0; i < kjuLenght; i++) {
+			queueLength = ringCtrl.CandyBelowRing + ringCtrl.CandyInRing + ringCtrl.CandyAwayFromRing + ringCtrl.ObstacleAwayFromRing + ringCtrl.RampObstacle + ringCtrl.CutoutObstacle + ringCtrl.StopUnderRing;
+			typeQueue = new int[queueLength];
+			for (int i = 0; i < queueLength; i++) {
 				if (i < ringCtrl.CandyBelowRing) {
-					kju [i] = 0;
+					typeQueue [i] = 0;
 				} else if (i < ringCtrl.CandyBelowRing + ringCtrl.CandyInRing) {
-					kju [i] = 1;
+					typeQueue [i] = 1;
 				} else if (i < ringCtrl.CandyBelowRing + ringCtrl.CandyInRing + ringCtrl.CandyAwayFromRing) {
-					kju [i] = 2;
+					typeQueue [i] = 2;
 				} else if (i < ringCtrl.CandyBelowRing + ringCtrl.CandyInRing + ringCtrl.CandyAwayFromRing + ringCtrl.ObstacleAwayFromRing) {
-					kju [i] = 3;
+					typeQueue [i] = 3;
 				} else if (i < ringCtrl.CandyBelowRing + ringCtrl.CandyInRing + ringCtrl.CandyAwayFromRing + ringCtrl.ObstacleAwayFromRing + ringCtrl.RampObstacle) {
-					kju [i] = 4;
+					typeQueue [i] = 4;
 				} else if (i < ringCtrl.CandyBelowRing + ringCtrl.CandyInRing + ringCtrl.CandyAwayFromRing + ringCtrl.ObstacleAwayFromRing + ringCtrl.RampObstacle + ringCtrl.CutoutObstacle) {
-					kju [i] = 5;
+					typeQueue [i] = 5;
 				} else if (i < ringCtrl.CandyBelowRing + ringCtrl.CandyInRing + ringCtrl.CandyAwayFromRing + ringCtrl.ObstacleAwayFromRing + ringCtrl.RampObstacle + ringCtrl.CutoutObstacle + ringCtrl.StopUnderRing) {
-					kju [i] = 6;
+					typeQueue [i] = 6;
 				}
 			}
-			// The shuffle is done once, so the same type order repeats each time nextKju wraps.
-			kju = ShuffleArray (kju);
-			kjuSet = true;
+			// The shuffle is done once, so the same type order repeats each time nextInQueue wraps.
+			typeQueue = ShuffleArray (typeQueue);
+			queueSet = true;
 		}
 		thorusSavedScale = thorusForScale.localScale;
 
@@ -230,7 +230,7 @@ public class Ring : MonoBehaviour {
 		}
 		// Registering with the controller comes before the layout so the controller knows this
 		// ring is active while Prepare asks it for distances.
-		ringCtrl.EnableRing (ajdi);
+		ringCtrl.EnableRing (poolId);
 		RingPosSetup ();
 		transform.position = direction;
 		sumholder.localPosition = Vector3.zero;
@@ -347,7 +347,7 @@ public class Ring : MonoBehaviour {
 			thorusForScale.eulerAngles = Vector3.zero;
 			// During prewarm the last prewarm ring still consumes a queue entry, but it returns
 			// before any type is applied.
-			if (ajdi == (Globals.ringCtrl.preWarmCount - 1)) {
+			if (poolId == (Globals.ringCtrl.preWarmCount - 1)) {
 				prewarmCodeSet = -1;
 			} else {
 				prewarmCodeSet = 0 ;
@@ -356,27 +356,27 @@ public class Ring : MonoBehaviour {
 		}
 
 
-		int tmpring = kju [nextKju++];
+		int ringType = typeQueue [nextInQueue++];
 
 
-		if (nextKju >= kjuLenght) {
-			nextKju = 0;
+		if (nextInQueue >= queueLength) {
+			nextInQueue = 0;
 		}
 		if (prewarmCodeSet < 0) {
 			return;
 		}
 		if (prewarmCodeSet > 0) {
-			tmpring = prewarmCodeSet;
+			ringType = prewarmCodeSet;
 		}
 		// PRE WARM SET
 		if (ringCtrl.preWarmActive) {
 			int inc = 0;
 			// Prewarm rings skip the obstacle types 3 to 6. The loop throws after 51 redraws in
 			// case the queue holds mostly those types.
-			while ((tmpring == 3) || (tmpring == 4) || (tmpring == 5) || (tmpring == 6)) {
-				tmpring = kju [nextKju++];
-				if (nextKju >= kjuLenght) {
-					nextKju = 0;
+			while ((ringType == 3) || (ringType == 4) || (ringType == 5) || (ringType == 6)) {
+				ringType = typeQueue [nextInQueue++];
+				if (nextInQueue >= queueLength) {
+					nextInQueue = 0;
 				}
 				if (inc++ > 50) {
 					throw new System.Exception ("Ne mos logikom da samo stopove stavljas pre 90score");
@@ -384,15 +384,15 @@ public class Ring : MonoBehaviour {
 			}
 		}
 		if (Globals.tutorial && ringCode < 4) {
-			tmpring = TutorialRingType ();
+			ringType = TutorialRingType ();
 		}
 
 
 		// RingController sets ringCode to the spawn order just before the enable, so the tutorial
 		// checks above read this ring's order; it is then replaced by the pool id.
-		ringCode = ajdi;
+		ringCode = poolId;
 
-		thisIsType = tmpring;
+		thisIsType = ringType;
 		// yHeight is the ring's height as a 0..1 fraction of minHeight to maxHeight; the narrow
 		// bands below set which types also bob up and down.
 		float yHeight = Mathf.InverseLerp (minHeight, maxHeight, transform.position.y);
@@ -404,9 +404,9 @@ public class Ring : MonoBehaviour {
 		thorusForScale.localPosition = Vector3.zero;
 		thorusForScale.localScale = thorusSavedScale;
 		if (Globals.score > 10) {
-			int randZae = Random.Range (0, 2);
+			int tiltSide = Random.Range (0, 2);
 
-			if (randZae == 0) {
+			if (tiltSide == 0) {
 				thorusForScale.eulerAngles = new Vector3 (Random.Range (-40, 0), 0, 0);
 			} else {
 				thorusForScale.eulerAngles = new Vector3 (Random.Range (0, 40), 0, 0);
@@ -415,7 +415,7 @@ public class Ring : MonoBehaviour {
 			thorusForScale.eulerAngles = Vector3.zero;
 		}
 		thorusForScale.gameObject.SetActive (true);
-		if (tmpring == 0) {
+		if (ringType == 0) {
 			if ((yHeight > 0.35f) && (yHeight < 0.45f)) {
 				UpDownMove = true;
 			}
@@ -424,14 +424,14 @@ public class Ring : MonoBehaviour {
 			starTrans.localScale = candyScale * scaleUpFactor;
 			starTrans.position = new Vector3 (transform.position.x, 0, transform.position.z + Random.Range (-10, 10));
 			wall.gameObject.SetActive (false);
-		} else if (tmpring == 1) {
+		} else if (ringType == 1) {
 			starTrans.gameObject.SetActive (true);
 			starTrans.SetParent (movableHolder);
 			wall.gameObject.SetActive (false);
 			starTrans.localScale = candyScale;
 			starTrans.position = transform.position;
 
-		} else if (tmpring == 2) {
+		} else if (ringType == 2) {
 			if ((yHeight > 0.35f) && (yHeight < 0.45f)) {
 				UpDownMove = true;
 			}
@@ -442,7 +442,7 @@ public class Ring : MonoBehaviour {
 			starTrans.gameObject.SetActive (true);
 			starTrans.localScale = candyScale * scaleUpFactor;
 			starTrans.position = new Vector3 (lane, 0, transform.position.z - (ringCtrl.GetringSpawnOnDistance () / 2));
-		} else if (tmpring == 3) {
+		} else if (ringType == 3) {
 			if ((yHeight > 0.34f) && (yHeight < 0.45f)) {
 				UpDownMove = true;
 			}
@@ -456,7 +456,7 @@ public class Ring : MonoBehaviour {
 
 			wall.gameObject.SetActive (true);
 			wall.position = new Vector3 (lane, 0, transform.position.z - (ringCtrl.GetObstacleSpawn () + ringCtrl.GetAdditiveDist ()) / 2);
-		} else if (tmpring == 4) {
+		} else if (ringType == 4) {
 			// The ramp sits one spawn distance in front of the ring, which is pushed back by that
 			// distance to make room.
 			transform.position = transform.position + Vector3.forward * ringCtrl.GetringSpawnOnDistance ();
@@ -465,7 +465,7 @@ public class Ring : MonoBehaviour {
 			starTrans.gameObject.SetActive (false);
 			wall.gameObject.SetActive (false);
 			rampHolder.position = new Vector3 (0, 6, transform.position.z - ringCtrl.GetringSpawnOnDistance ());
-		} else if (tmpring == 5) {
+		} else if (ringType == 5) {
 			if ((yHeight > 0.34f) && (yHeight < 0.45f)) {
 				UpDownMove = true;
 			}
@@ -486,7 +486,7 @@ public class Ring : MonoBehaviour {
 				cutOut.position = new Vector3 (lane, 0, transform.position.z);
 				thorusForScale.gameObject.SetActive (false);
 			}
-		} else if (tmpring == 6) {
+		} else if (ringType == 6) {
 			if ((yHeight > 0.4f) && (yHeight < 0.45f)) {
 				UpDownMove = true;
 			}
@@ -500,7 +500,7 @@ public class Ring : MonoBehaviour {
 	}
 	//Pozvati Disablovanje prstena
 	void OnDisable(){
-		ringCtrl.DisableRing (ajdi);
+		ringCtrl.DisableRing (poolId);
 	}
 	public void StarScore(bool playAnim = false ){
 		ringCtrl.StarScore (playAnim,20);
@@ -508,10 +508,10 @@ public class Ring : MonoBehaviour {
 
 	}
 	public void SetID(int id){
-		ajdi = id;
+		poolId = id;
 	}
 
 	public int GetID(){
-		return ajdi;
+		return poolId;
 	}
 }

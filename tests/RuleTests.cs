@@ -37,7 +37,7 @@ public class RuleTests : Run
     public void TheRingTypeQueueHoldsEachTypeAsOftenAsItsCount()
     {
         StartRun(2, 1, 0, 0, 0, 0, 1);
-        int[] queue = (int[])typeof(Ring).GetField("kju", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        int[] queue = (int[])typeof(Ring).GetField("typeQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         Assert.Equal(new[] { 0, 0, 1, 6 }, queue.OrderBy(t => t));
     }
 
