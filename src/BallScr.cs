@@ -228,7 +228,7 @@ public class BallScr : MonoBehaviour
     /// <summary>
     /// Plays the trigger when the rider next lands, or at once if landed.
     /// </summary>
-    public void PlatAnimCache(string trigger)
+    public void PlayAnimCache(string trigger)
     {
         if (landed)
         {

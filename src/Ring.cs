@@ -441,7 +441,7 @@ public class Ring : MonoBehaviour {
 
 			starTrans.gameObject.SetActive (true);
 			starTrans.localScale = candyScale * scaleUpFactor;
-			starTrans.position = new Vector3 (lane, 0, transform.position.z - (ringCtrl.GetringSpawnOnDistance () / 2));
+			starTrans.position = new Vector3 (lane, 0, transform.position.z - (ringCtrl.GetRingSpawnOnDistance () / 2));
 		} else if (ringType == 3) {
 			if ((yHeight > 0.34f) && (yHeight < 0.45f)) {
 				UpDownMove = true;
@@ -449,7 +449,7 @@ public class Ring : MonoBehaviour {
 			// Walls push the ring out and place the wall halfway across the extra gap, so the
 			// controller is told to delay spawning.
 			transform.position = transform.position + Vector3.forward * ringCtrl.GetAdditiveDist ();
-			ringCtrl.ActivadeDistDelay ();
+			ringCtrl.ActivateDistDelay ();
 			wall.SetParent (nonMovableHolder);
 			starTrans.gameObject.SetActive (false);
 			int lane = Random.Range (-1, 2) * laneMultiplyer;
@@ -459,12 +459,12 @@ public class Ring : MonoBehaviour {
 		} else if (ringType == 4) {
 			// The ramp sits one spawn distance in front of the ring, which is pushed back by that
 			// distance to make room.
-			transform.position = transform.position + Vector3.forward * ringCtrl.GetringSpawnOnDistance ();
+			transform.position = transform.position + Vector3.forward * ringCtrl.GetRingSpawnOnDistance ();
 			ringCtrl.ActivateOneRingDelay ();
 			rampHolder.gameObject.SetActive (true);
 			starTrans.gameObject.SetActive (false);
 			wall.gameObject.SetActive (false);
-			rampHolder.position = new Vector3 (0, 6, transform.position.z - ringCtrl.GetringSpawnOnDistance ());
+			rampHolder.position = new Vector3 (0, 6, transform.position.z - ringCtrl.GetRingSpawnOnDistance ());
 		} else if (ringType == 5) {
 			if ((yHeight > 0.34f) && (yHeight < 0.45f)) {
 				UpDownMove = true;
@@ -472,7 +472,7 @@ public class Ring : MonoBehaviour {
 			// At score 2 or less the cut-out is placed at the ring itself and the torus is hidden,
 			// so only the cut-out shows.
 			if (Globals.score > 2) {
-				transform.position = transform.position + Vector3.forward * ringCtrl.GetringSpawnOnDistance ();
+				transform.position = transform.position + Vector3.forward * ringCtrl.GetRingSpawnOnDistance ();
 			}
 			ringCtrl.ActivateOneRingDelay ();
 			cutOut.SetParent (nonMovableHolder);
@@ -481,7 +481,7 @@ public class Ring : MonoBehaviour {
 
 			cutOut.gameObject.SetActive (true);
 			if (Globals.score > 2) {
-				cutOut.position = new Vector3 (lane, 0, transform.position.z - (ringCtrl.GetringSpawnOnDistance ()));
+				cutOut.position = new Vector3 (lane, 0, transform.position.z - (ringCtrl.GetRingSpawnOnDistance ()));
 			} else {
 				cutOut.position = new Vector3 (lane, 0, transform.position.z);
 				thorusForScale.gameObject.SetActive (false);

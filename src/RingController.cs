@@ -11,7 +11,7 @@ using UnityEngine.UI;
 public class RingController : MonoBehaviour
 {
     private Transform[] rings;
-    private Ring[] LOTR;
+    private Ring[] ringScripts;
     private bool[] activeRings;
 
     private int count;
@@ -59,8 +59,8 @@ public class RingController : MonoBehaviour
 
 
     private float tmpspeed;
-    private float tmpFloat = 0f;
-    private float tmpFloat2;
+    private float lastSpeederLerp = 0f;
+    private float speedDampVel;
 
     bool firstEnter;
 
@@ -238,7 +238,7 @@ public class RingController : MonoBehaviour
 
 
 
-    System.Collections.IEnumerator coroutine;
+    IEnumerator coroutine;
 
     private bool tutorialDrive = false;
 
@@ -247,10 +247,6 @@ public class RingController : MonoBehaviour
     bool boolseyeCache = false;
     bool CacheIsRunning = false;
 
-    public RingController()
-    {
-
-    }
     void Awake()
     {
         // Clones the first child 18 times so the pool holds 19 rings; Awake counts children
@@ -283,14 +279,14 @@ public class RingController : MonoBehaviour
         //forward motion
         count = this.transform.childCount;
         rings = new Transform[count];
-        LOTR = new Ring[count];
+        ringScripts = new Ring[count];
         activeRings = new bool[count];
         for (int i = 0; i < count; i++)
         {
             rings[i] = this.transform.GetChild(i);
-            LOTR[i] = this.transform.GetChild(i).GetComponent<Ring>();
-            LOTR[i].SetID(i);
-            LOTR[i].ringCtrl = this;
+            ringScripts[i] = this.transform.GetChild(i).GetComponent<Ring>();
+            ringScripts[i].SetID(i);
+            ringScripts[i].ringCtrl = this;
             activeRings[i] = false;
         }
 
@@ -376,7 +372,7 @@ public class RingController : MonoBehaviour
     }
 
 
-    public float GetringSpawnOnDistance()
+    public float GetRingSpawnOnDistance()
     {
         return ringSpawnOnDistance;
     }
@@ -404,7 +400,7 @@ public class RingController : MonoBehaviour
             {
                 if (!activeRings[o])
                 {
-                    LOTR[o].ringCode = preWarmCount - numberOfRings++;
+                    ringScripts[o].ringCode = preWarmCount - numberOfRings++;
                     rings[o].gameObject.SetActive(true);
                     activeRings[o] = true;
                     // Sets o to count to end the inner loop after one ring is taken, so each outer
@@ -451,9 +447,9 @@ public class RingController : MonoBehaviour
 
         // The time bar and the distance bar share calBarPerc, which is always in the range 0 to 1.
         if (useTimeBar)
-            calBarPerc = Mathf.InverseLerp(0, (float)fullTimeBar, timeBarVal);
+            calBarPerc = Mathf.InverseLerp(0, fullTimeBar, timeBarVal);
         else
-            calBarPerc = Mathf.InverseLerp(0, (float)fullBarValue, barDesiredVal);
+            calBarPerc = Mathf.InverseLerp(0, fullBarValue, barDesiredVal);
 
         boosterImage.SetBar(calBarPerc);
 
@@ -582,7 +578,7 @@ public class RingController : MonoBehaviour
         activeRings[id] = true;
     }
 
-    public void ActivadeDistDelay()
+    public void ActivateDistDelay()
     {
         additiveDist = additiveDistanceForObstacle;
     }
@@ -608,7 +604,7 @@ public class RingController : MonoBehaviour
                 {
                     additiveDist = 0f;
 
-                    LOTR[j].ringCode = ++numberOfRings;
+                    ringScripts[j].ringCode = ++numberOfRings;
                     starScore.text = Globals.starScore.ToString();
 
                     rings[j].gameObject.SetActive(true);
@@ -805,23 +801,23 @@ public class RingController : MonoBehaviour
         {
             // The target speed ranges from realSpeed up to 1.3 times realSpeed. A rising lrp eases
             // toward it over 0.25 s, and a falling or equal lrp over 0.15 s.
-            if (tmpFloat < lrp)
+            if (lastSpeederLerp < lrp)
             {
-                ringSpeed = Mathf.SmoothDamp(ringSpeed, Mathf.Lerp(realSpeed, realSpeed * 1.3f, lrp), ref tmpFloat2, 0.25f);
+                ringSpeed = Mathf.SmoothDamp(ringSpeed, Mathf.Lerp(realSpeed, realSpeed * 1.3f, lrp), ref speedDampVel, 0.25f);
                 for (int i = 0; i < count; i++)
                 {
-                    LOTR[i].speed = ringSpeed;
+                    ringScripts[i].speed = ringSpeed;
                 }
-                tmpFloat = lrp;
+                lastSpeederLerp = lrp;
             }
             else
             {
-                ringSpeed = Mathf.SmoothDamp(ringSpeed, Mathf.Lerp(realSpeed, realSpeed * 1.3f, lrp), ref tmpFloat2, 0.15f);
+                ringSpeed = Mathf.SmoothDamp(ringSpeed, Mathf.Lerp(realSpeed, realSpeed * 1.3f, lrp), ref speedDampVel, 0.15f);
                 for (int i = 0; i < count; i++)
                 {
-                    LOTR[i].speed = ringSpeed;
+                    ringScripts[i].speed = ringSpeed;
                 }
-                tmpFloat = lrp;
+                lastSpeederLerp = lrp;
             }
         }
 
@@ -910,7 +906,7 @@ public class RingController : MonoBehaviour
         ringSpeed = 0f;
         for (int i = 0; i < count; i++)
         {
-            LOTR[i].speed = ringSpeed;
+            ringScripts[i].speed = ringSpeed;
         }
     }
     public void UnPauseViaSpeed()
@@ -920,7 +916,7 @@ public class RingController : MonoBehaviour
         ringSpeed = speedAtStart;
         for (int i = 0; i < count; i++)
         {
-            LOTR[i].speed = ringSpeed;
+            ringScripts[i].speed = ringSpeed;
         }
     }
     public void UnPause()
@@ -938,7 +934,7 @@ public class RingController : MonoBehaviour
         pause = false;
         for (int i = 0; i < count; i++)
         {
-            LOTR[i].speed = tmpspeed;
+            ringScripts[i].speed = tmpspeed;
         }
         ringSpeed = tmpspeed;
     }
@@ -997,7 +993,7 @@ public class RingController : MonoBehaviour
         pause = false;
         for (int i = 0; i < count; i++)
         {
-            LOTR[i].speed = ringSpeed;
+            ringScripts[i].speed = ringSpeed;
         }
         ringSpeed = tmpspeed;
         yield return null;
@@ -1056,14 +1052,14 @@ public class RingController : MonoBehaviour
         {
             if (Globals.combo % 3 == 0)
             {
-                Globals.ball.PlatAnimCache("gymnist");
+                Globals.ball.PlayAnimCache("gymnist");
             }
         }
         else
         {
             if (Random.Range(0, 10) == 1)
             {
-                Globals.ball.PlatAnimCache("towel");
+                Globals.ball.PlayAnimCache("towel");
             }
         }
 
@@ -1228,7 +1224,7 @@ public class RingController : MonoBehaviour
             timer += Time.deltaTime;
             // Counts up from the old score over 0.25 s. Overlapping runs each write the text, and
             // the last to finish wins.
-            scoreTxt.text = ((int)Mathf.Lerp((float)oldScore, (float)Globals.score, timer / animLength)).ToString();
+            scoreTxt.text = ((int)Mathf.Lerp(oldScore, Globals.score, timer / animLength)).ToString();
             scoreTxt.transform.localScale = Vector3.one * Mathf.Lerp(1.1f, 1f, timer / animLength);
             yield return null;
 
