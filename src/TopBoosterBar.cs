@@ -46,13 +46,13 @@ public class TopBoosterBar : MonoBehaviour
     RectTransform rect;
     [SerializeField] Vector3 off = Vector3.one;
 
-    Vector2 tmpv2;
+    Vector2 shownPos;
 
     WaitForSeconds timeCount = new WaitForSeconds(0.016f);
 
     int fullSec;
-    int tmpSec;
-    int tmpss;
+    int secondsLeft;
+    int shownSecond;
     float timeAdd = 0.016f;
 
     void Start()
@@ -60,8 +60,8 @@ public class TopBoosterBar : MonoBehaviour
         rect = GetComponent<RectTransform>();
         // The designed position is kept as the shown position; the bar starts hidden at the
         // origin.
-        tmpv2 = rect.anchoredPosition;
-        SetShugarText(0);
+        shownPos = rect.anchoredPosition;
+        SetSugarText(0);
         rect.anchoredPosition = Vector2.zero;
         fullSec = Globals.ringCtrl.fullTimeBar;
         levelText.text = "bonus bar";
@@ -75,14 +75,14 @@ public class TopBoosterBar : MonoBehaviour
         barToFill.fillAmount = Mathf.SmoothDamp(barToFill.fillAmount, barDesired, ref barDampVel, 0.5f);
 
         // Shows each remaining second below 6 once; going above 6 re-arms the countdown.
-        if (tmpSec < 6 && tmpSec != tmpss)
+        if (secondsLeft < 6 && secondsLeft != shownSecond)
         {
-            Globals.ringCtrl.InfoText2(tmpSec.ToString(), false);
-            tmpss = tmpSec;
+            Globals.ringCtrl.InfoText2(secondsLeft.ToString(), false);
+            shownSecond = secondsLeft;
         }
-        else if (tmpSec > 6)
+        else if (secondsLeft > 6)
         {
-            tmpss = 0;
+            shownSecond = 0;
         }
     }
 
@@ -92,7 +92,7 @@ public class TopBoosterBar : MonoBehaviour
         // Needle sweeps 246° to 292°, so f=0.5 points at 269°.
         desiredAngle = Mathf.Lerp(246, 292, f);
         // Seconds left scale with fill, e.g. f=0.5 of a 10 second bar gives 5.
-        tmpSec = (int)Mathf.LerpUnclamped(0, fullSec, f);
+        secondsLeft = (int)Mathf.LerpUnclamped(0, fullSec, f);
         percentText.text = (f * 100).ToString("F0") + "%";
 
         // Bands are tested from the top down, so each branch blends only between its two
@@ -100,36 +100,36 @@ public class TopBoosterBar : MonoBehaviour
         if (f > at5)
         {
             barToFill.color = color5;
-            SetShugarText(0);
+            SetSugarText(0);
         }
         else if (f > at4)
         {
             barToFill.color = Color.Lerp(color4, color5, Mathf.InverseLerp(at4, at5, f));
-            SetShugarText(1);
+            SetSugarText(1);
         }
         else if (f > at3)
         {
             barToFill.color = Color.Lerp(color3, color4, Mathf.InverseLerp(at3, at4, f));
-            SetShugarText(2);
+            SetSugarText(2);
         }
         else if (f > at2)
         {
             barToFill.color = Color.Lerp(color2, color3, Mathf.InverseLerp(at2, at3, f));
-            SetShugarText(3);
+            SetSugarText(3);
         }
         else if (f > at1)
         {
             barToFill.color = Color.Lerp(color1, color2, Mathf.InverseLerp(at1, at2, f));
-            SetShugarText(4);
+            SetSugarText(4);
         }
         else
         {
             barToFill.color = color1;
-            SetShugarText(4);
+            SetSugarText(4);
         }
     }
 
-    public void SetShugarText(int stg)
+    public void SetSugarText(int stg)
     {
         if (stg != activeText)
         {
@@ -172,7 +172,7 @@ public class TopBoosterBar : MonoBehaviour
         while (timer < 1)
         {
             timer += timeAdd;
-            rect.anchoredPosition = Vector2.Lerp(rect.anchoredPosition, tmpv2, timer);
+            rect.anchoredPosition = Vector2.Lerp(rect.anchoredPosition, shownPos, timer);
             
             yield return null;
         }
