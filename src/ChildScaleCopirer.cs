@@ -16,11 +16,11 @@ public class ChildScaleCopirer : MonoBehaviour {
             // Reset first so each toggle copies once, even if copying throws.
             Click = false;
             Debug.Log("Kopirung");
-            Kopirung();
+            CopyScales();
         }
     }
 
-    void Kopirung() {
+    void CopyScales() {
         Count = transform.childCount;
         for (int i = 0; i < CopyChildScalesTo.Length; i++) {
             for (int j = 0; j < Count; j++) {

@@ -18,7 +18,7 @@ public class GridMaker : MonoBehaviour
     /// Rebuilds the mesh, gives it to the MeshCollider on this object and shifts the grid left by
     /// half its width. xSize / 2 is integer division, so xSize 25 puts it at x = -12.
     /// </summary>
-    void HoLaFuk()
+    void RebuildGrid()
     {
         Generate();
         GetComponent<MeshCollider>().sharedMesh = mesh;
@@ -41,8 +41,8 @@ public class GridMaker : MonoBehaviour
             for (int x = 0; x <= resolution; x++, i++) {
                 // Both x and z span xSize, so the grid is always square; ySize only stretches the
                 // u coordinate.
-                vertices[i] = new Vector3(((float)xSize / (float)resolution) * x, 0, ((float)xSize / (float)resolution) * y);
-                uv[i] = new Vector2 (((float)ySize / (float)xSize) * uvScale / (float)resolution * x, uvScale / (float)resolution * y);
+                vertices[i] = new Vector3(((float)xSize / resolution) * x, 0, ((float)xSize / resolution) * y);
+                uv[i] = new Vector2 (((float)ySize / xSize) * uvScale / resolution * x, uvScale / resolution * y);
                 tangents[i] = tangent;
             }
         }
@@ -52,18 +52,18 @@ public class GridMaker : MonoBehaviour
 
 
 
-        int[] trinagles = new int[resolution * resolution * 6];
+        int[] triangles = new int[resolution * resolution * 6];
         // The extra vi++ per row skips the last vertex of the row, which has no cell to its right.
         for (int ti = 0, vi = 0, y = 0; y < resolution; y++, vi++) {
             for (int x = 0; x < resolution; x++, ti += 6, vi++) {
                 // Winding order decides which side faces up; swapping two indices flips the cell.
-                trinagles[ti] = vi;
-                trinagles[ti + 3] = trinagles[ti + 2] = vi + 1;
-                trinagles[ti + 4] = trinagles[ti + 1] = vi + resolution + 1;
-                trinagles[ti + 5] = vi + resolution + 2;
+                triangles[ti] = vi;
+                triangles[ti + 3] = triangles[ti + 2] = vi + 1;
+                triangles[ti + 4] = triangles[ti + 1] = vi + resolution + 1;
+                triangles[ti + 5] = vi + resolution + 2;
             }
         }
-        mesh.triangles = trinagles;
+        mesh.triangles = triangles;
 
 
         mesh.RecalculateNormals();
@@ -75,7 +75,7 @@ public class GridMaker : MonoBehaviour
         if (Click)
         {
             Click = false;
-            HoLaFuk();
+            RebuildGrid();
         }
     }
 }

@@ -51,20 +51,20 @@ public class PlaneGene : MonoBehaviour
         mesh.tangents = tangents;
 
         // Two triangles per cell, six indices: 5x5 gives 150.
-        int[] trinagles = new int[xSize * ySize * 6];
+        int[] triangles = new int[xSize * ySize * 6];
         // The extra vi++ per row skips the last vertex of the row, which starts no cell.
         for (int ti = 0, vi = 0, y = 0; y < ySize; y++, vi++)
         {
             for (int x = 0; x < xSize; x++, ti += 6, vi++)
             {
                 // Winding order decides the facing side; swapping two indices flips the cell.
-                trinagles[ti] = vi;
-                trinagles[ti + 3] = trinagles[ti + 2] = vi + 1;
-                trinagles[ti + 4] = trinagles[ti + 1] = vi + xSize + 1;
-                trinagles[ti + 5] = vi + xSize + 2;
+                triangles[ti] = vi;
+                triangles[ti + 3] = triangles[ti + 2] = vi + 1;
+                triangles[ti + 4] = triangles[ti + 1] = vi + xSize + 1;
+                triangles[ti + 5] = vi + xSize + 2;
             }
         }
-        mesh.triangles = trinagles;
+        mesh.triangles = triangles;
         mesh.RecalculateNormals();
     }
 

@@ -25,7 +25,7 @@ public class PowerBar : MonoBehaviour {
 
 			// Colour runs from green at the first child towards red, never quite reaching red:
 			// with 10 children the last is 9/10 of the way.
-			segmentImg [i].color = Color.Lerp (Color.green, Color.red, ((float)i / (float)count));
+			segmentImg [i].color = Color.Lerp (Color.green, Color.red, ((float)i / count));
 
 			turnedOn [i] = false;
 			// Segments start invisible, and turnedOn must match that hidden state so the first
