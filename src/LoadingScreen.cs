@@ -34,7 +34,6 @@ public class LoadingScreen : MonoBehaviour
             {
                 float newRes = Screen.currentResolution.width; //1280
                 float perc = newRes / 720; // => 1.7
-                float tempHeight = Screen.currentResolution.height; //720
                 // Height shrinks by the same ratio that brings the width to 720: 1920x1080 gives
                 // perc 2.67 and height 405.
                 int TempCalc = (int)((Screen.currentResolution.height) / perc); //720/ 1.7=> 424.307...
@@ -60,7 +59,7 @@ public class LoadingScreen : MonoBehaviour
         // Fixed 2 s wait before scene 1 starts loading, so the spinner always shows at least that
         // long.
         yield return new WaitForSeconds(2);
-        AsyncOperation asyncLoad = SceneManager.LoadSceneAsync(1);
+        AsyncOperation asyncLoad = SceneManager.LoadSceneAsync((int)Scenes.PUZZLE00);
         while (!asyncLoad.isDone)
         {
             yield return null;

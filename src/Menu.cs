@@ -445,25 +445,25 @@ public class Menu : MonoBehaviour
 			return;
 		}
 
-        float TurnOff;
+        float volumeDb;
         if (bl == false)                   //Music ON
         {
-            TurnOff = Mathf.Log10(1) * 20;
-            if (float.IsInfinity(TurnOff))
+            volumeDb = Mathf.Log10(1) * 20;
+            if (float.IsInfinity(volumeDb))
             {
-                TurnOff = -80;
+                volumeDb = -80;
             }
         }
         else                               //Music Off
         {
-            TurnOff = Mathf.Log10(0) * 20;
-            if (float.IsInfinity(TurnOff))
+            volumeDb = Mathf.Log10(0) * 20;
+            if (float.IsInfinity(volumeDb))
             {
-                TurnOff = -80;
+                volumeDb = -80;
             }
         }
 
-        MusicMX.audioMixer.SetFloat("musicVol", TurnOff);
+        MusicMX.audioMixer.SetFloat("musicVol", volumeDb);
         // Saved as "music on", the opposite of bl.
         PlayerPrefsX.SetBool("music", !bl);
         PlayerPrefs.Save();
@@ -482,25 +482,25 @@ public class Menu : MonoBehaviour
 			return;
 		}
 
-        float TurnOff;
+        float volumeDb;
         if (bl == false)            //FX ON
         {
-            TurnOff = Mathf.Log10(1) * 20;
-            if (float.IsInfinity(TurnOff))
+            volumeDb = Mathf.Log10(1) * 20;
+            if (float.IsInfinity(volumeDb))
             {
-                TurnOff = -80;
+                volumeDb = -80;
             }
         }
         else                        //FX Off
         {
-            TurnOff = Mathf.Log10(0) * 20;
-            if (float.IsInfinity(TurnOff))
+            volumeDb = Mathf.Log10(0) * 20;
+            if (float.IsInfinity(volumeDb))
             {
-                TurnOff = -80;
+                volumeDb = -80;
             }
         }
 
-        FXMX.audioMixer.SetFloat("fxVol", TurnOff);
+        FXMX.audioMixer.SetFloat("fxVol", volumeDb);
         PlayerPrefsX.SetBool("fx", !bl);
         PlayerPrefs.Save();
 
@@ -680,7 +680,6 @@ public class Menu : MonoBehaviour
         {
             float newRes = Screen.currentResolution.width; //1280
             float perc = newRes / 720; // => 1.7
-            float tempHeight = Screen.currentResolution.height; //720
             int TempCalc = (int)((Screen.currentResolution.height) / perc); //720/ 1.7=> 424.307...
 
             Screen.SetResolution(720, TempCalc, true);
