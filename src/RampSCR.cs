@@ -22,11 +22,11 @@ public class RampSCR : MonoBehaviour {
 
 	Vector3 rotStore;
 
-	float parrentOffset,parrentXScale;
+	float parentOffset,parentXScale;
 
 	bool playAirplane = true;
 	float downDistance;
-	bool lackIn = true;
+	bool rollPending = true;
 	// Use this for initialization
 	void OnEnable () {
 		rotStore = objToRotate.eulerAngles;
@@ -45,13 +45,13 @@ public class RampSCR : MonoBehaviour {
 	void Update () {
 		// This roll runs once per enable, the first time z drops below the random downDistance; 8
 		// of 10 rolls lower the ramp.
-		if (lackIn){
+		if (rollPending){
 			if (transform.position.z < downDistance){
 				int y = Random.Range (0, 10);
 				if (y < 8) {
 					RampDown ();
 				}
-				lackIn = false;
+				rollPending = false;
 			}
 		}
 		// targetRot is 0 only after RampDown, so the sound plays once per enable and only for a
@@ -74,26 +74,26 @@ public class RampSCR : MonoBehaviour {
 	public void SetSignCenter(){
 		// The offset is divided by the parent's x scale so it works in objToMove's local units;
 		// with the parent at x 2 and scale 0.5 the offset is 4.
-		parrentOffset = parentTransform.localPosition.x / parentTransform.localScale.x;
-		parrentXScale = parentTransform.localScale.x;
+		parentOffset = parentTransform.localPosition.x / parentTransform.localScale.x;
+		parentXScale = parentTransform.localScale.x;
 		tmp = objToMove.localPosition;
-		tmp.x = parrentOffset ;
+		tmp.x = parentOffset ;
 		objToMove.localPosition = tmp;
 	}
 	public void SetSignLeft(){
-		parrentOffset = parentTransform.localPosition.x / parentTransform.localScale.x;
-		parrentXScale = parentTransform.localScale.x;
+		parentOffset = parentTransform.localPosition.x / parentTransform.localScale.x;
+		parentXScale = parentTransform.localScale.x;
 		tmp = objToMove.localPosition;
 		// The 4-unit side shift is also divided by the parent scale, so it stays 4 world units
 		// whatever the scale.
-		tmp.x = parrentOffset + 4/parrentXScale ;
+		tmp.x = parentOffset + 4/parentXScale ;
 		objToMove.localPosition = tmp;
 	}
 	public void SetSignRight(){
-		parrentOffset = parentTransform.localPosition.x / parentTransform.localScale.x;
-		parrentXScale = parentTransform.localScale.x;
+		parentOffset = parentTransform.localPosition.x / parentTransform.localScale.x;
+		parentXScale = parentTransform.localScale.x;
 		tmp = objToMove.localPosition;
-		tmp.x = parrentOffset + (-4)/parrentXScale ;
+		tmp.x = parentOffset + (-4)/parentXScale ;
 		objToMove.localPosition = tmp;
 	}
 	public void RampUp(){
@@ -109,6 +109,6 @@ public class RampSCR : MonoBehaviour {
 		rotVel = 0;
 		playAirplane = true;
 		targetRot = -90f;
-		lackIn = true;
+		rollPending = true;
 	}
 }

@@ -6,15 +6,15 @@ public class SkyBoxRotater : MonoBehaviour
     [Range(0f, 360f)]
     public float skyboxMultiplier;
     private const string rot = "_Rotation";
-    private float tmpf;
+    private float appliedMultiplier;
     
     void Update()
     {
         // Sets the skybox only when the value changes; it also runs in the editor.
-        if (skyboxMultiplier != tmpf)
+        if (skyboxMultiplier != appliedMultiplier)
         {
             RenderSettings.skybox.SetFloat(rot, skyboxMultiplier);
-            tmpf = skyboxMultiplier;
+            appliedMultiplier = skyboxMultiplier;
         }
     }
 }

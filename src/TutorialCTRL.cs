@@ -159,7 +159,7 @@ public class TutorialCTRL : MonoBehaviour
 		HandSt (HandState.Idle);
 		Globals.ball.tutorialJumpBlock = false;
 		// Steering flags latch, so they are cleared before the next wait reads them.
-		ResetBallSter ();
+		ResetBallSteer ();
 		yield return null;
 
 		// Distances 235, 251, 276 and 395 are the scripted prompt points; each must exceed the one
@@ -182,7 +182,7 @@ public class TutorialCTRL : MonoBehaviour
 		text.CrossFadeAlpha (1, 0.5f, true);
 		text.text = (strings [0]);
 		Globals.menu.TempUnPause ();
-		ResetBallSter ();
+		ResetBallSteer ();
 
 		yield return new WaitUntil(()=> Globals.ringCtrl.GetTotalDistance () > 251);
 
@@ -196,7 +196,7 @@ public class TutorialCTRL : MonoBehaviour
 		text.CrossFadeAlpha (1, 0.5f, true);
 		text.text = (strings [3]);
 
-		ResetBallSter ();
+		ResetBallSteer ();
 		BlockRight (false);
 		BlockLeft (true);
 		yield return new WaitUntil (() => Globals.ball.steerRight);
@@ -208,7 +208,7 @@ public class TutorialCTRL : MonoBehaviour
 
 		yield return new WaitUntil (() => Globals.ringCtrl.GetTotalDistance () > 276f);
 
-		ResetBallSter ();
+		ResetBallSteer ();
 		HandSt (HandState.Left);
 		Globals.ball.BlockInput (true);
 		Globals.ball.BlockInput (false);
@@ -263,7 +263,7 @@ public class TutorialCTRL : MonoBehaviour
 		BlockRight (true);
 		HandSt (HandState.Idle);
 		Globals.ball.tutorialJumpBlock = false;
-		ResetBallSter ();
+		ResetBallSteer ();
 
 		yield return null;
 
@@ -271,7 +271,7 @@ public class TutorialCTRL : MonoBehaviour
 
 		yield return null;
 
-		ResetBallSter ();
+		ResetBallSteer ();
 
 		yield return new WaitUntil(() => Globals.ball.IsLanded());
 
@@ -294,7 +294,7 @@ public class TutorialCTRL : MonoBehaviour
 		BlockRight (true);
 		HandSt (HandState.Idle);
 		Globals.ball.tutorialJumpBlock = false;
-		ResetBallSter ();
+		ResetBallSteer ();
 		yield return null;
 		// Right steering is blocked again after a frame.
 		BlockRight (true);
@@ -435,7 +435,7 @@ public class TutorialCTRL : MonoBehaviour
 		Globals.ball.steerRightBlock = bl;
 	}
 
-	void ResetBallSter()
+	void ResetBallSteer()
 	{
 		Globals.ball.steerRight = false;
 		Globals.ball.steerLeft = false;
