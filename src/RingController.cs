@@ -243,7 +243,7 @@ public class RingController : MonoBehaviour
     private bool tutorialDrive = false;
 
     int ringPassCache = 0;
-    int sumFCache = 0;
+    int comboBonusCache = 0;
     bool boolseyeCache = false;
     bool CacheIsRunning = false;
 
@@ -1090,7 +1090,7 @@ public class RingController : MonoBehaviour
             if (timeBarVal >= fullTimeBar)
             {
                 timeBarVal = 0;
-                sumFCache += 30;
+                comboBonusCache += 30;
                 pointsToAdd += 30;
             }
             if (boolseye)
@@ -1113,15 +1113,15 @@ public class RingController : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
         // Runs 0.3 s after the first hit of a batch. Then it shows the pop-up and clears the
         // caches so the next hit starts a new batch.
-        if (sumFCache == 0)
+        if (comboBonusCache == 0)
         {
             InfoText("+" + ringPassCache.ToString(), boolseyeCache);
         }
         else
         {
             InfoText("+" + ringPassCache.ToString() + " <color=#fa6>" + "<size=55%>(+"
-                + sumFCache.ToString() + "</size><size=35%>combo</size><size=55%>)</size>", boolseyeCache);
-            sumFCache = 0;
+                + comboBonusCache.ToString() + "</size><size=35%>combo</size><size=55%>)</size>", boolseyeCache);
+            comboBonusCache = 0;
         }
         ringPassCache = 0;
 
